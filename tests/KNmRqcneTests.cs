@@ -164,21 +164,15 @@ namespace Tests
         [Fact]
         public void LostConnectionReconnectsWithLastLogin()
         {
-            int puerto = Servidor.PuertoLibre();
-            ServiceHost host = AppServer.Program.Open(puerto);
-            var cliente = new KNmRqcne();
-            cliente.Set_Appserver("localhost:" + puerto, "KNmRqcneWCF");
-            var otro = new KNmRqcne();
-            otro.Set_Appserver("localhost:" + puerto, "KNmRqcneWCF");
-            object datos;
-            string error;
-            cliente.ProgramLogin(new object[] { "luis" }, out datos, out error);
-            // Mono's client can hang on a channel first used after its host has closed.
-            otro.BuscarFechaServidor();
-            host.Close();
-            host = AppServer.Program.Open(puerto);
-            try
+            using (var propio = new Servidor())
             {
+                KNmRqcne cliente = propio.Conectado("luis");
+                // Mono's client can hang on a channel first used after its host has closed, so
+                // this one logs in before.
+                KNmRqcne otro = propio.Conectado();
+                propio.Host.Close();
+                propio.Host = AppServer.Program.Open(propio.Puerto);
+
                 object parametros = new object[] { 1, 2 };
                 object propietario = "";
                 int cuenta;
@@ -186,10 +180,6 @@ namespace Tests
 
                 var ex = Assert.Throws<COMException>(() => otro.BuscarFechaServidor());
                 Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
-            }
-            finally
-            {
-                host.Close();
             }
         }
     }
