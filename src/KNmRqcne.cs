@@ -61,12 +61,14 @@ namespace KNmRqcneBD
         }
 
         /// <summary>
-        /// This replaces the channel without closing the previous one.
+        /// This replaces the channel, aborting the previous one, which may be faulted.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmRqcneWCF>(valueA, valueB).Channel;
         }
 
@@ -101,16 +103,14 @@ namespace KNmRqcneBD
                     return System.DBNull.Value;
                 return res;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 // TimeoutException does not derive from CommunicationException, so it needs its
-                // own catch. The handling is the same: log in again and retry once.
+                // own catch. The server may already have applied the delta, so after logging in
+                // again it is not sent twice: the timeout is reported.
                 InicializaServer();
 
-                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res == null)
-                    return System.DBNull.Value;
-                return res;
+                throw new COMException(ex.GetType().FullName + Message);
             }
 
             catch (Exception ex)
@@ -569,15 +569,13 @@ namespace KNmRqcneBD
                 pDataOUT = arrRetorno;
                 return ret;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                // The server may already have run the SQL, so after logging in again it is not run
+                // twice: the timeout is reported.
                 InicializaServer();
 
-                Object[] arrData = (Object[])pDataIN;
-                Object[] arrRetorno;
-                int ret = com.EjecutarSQL(arrData, out arrRetorno, out pStError);
-                pDataOUT = arrRetorno;
-                return ret;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -170,6 +170,8 @@ namespace Tests
                 // Mono's client can hang on a channel first used after its host has closed, so
                 // this one logs in before.
                 KNmRqcne otro = propio.Conectado();
+                KNmRqcne tercero = propio.Conectado();
+                KNmRqcne cuarto = propio.Conectado();
                 propio.Host.Close();
                 propio.Host = AppServer.Program.Open(propio.Puerto);
 
@@ -179,6 +181,14 @@ namespace Tests
                 Assert.Equal("Nomina:q:2", cliente.AS_GetRecords("Nomina", 1, out cuenta, 0, "q", ref parametros, ref propietario));
 
                 var ex = Assert.Throws<COMException>(() => otro.BuscarFechaServidor());
+                Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+
+                // A timed-out update may already be applied on the server, so it is not sent again.
+                ex = Assert.Throws<COMException>(() => tercero.AS_ApplyUpdates("Cargos", "delta", 0, out cuenta, ref propietario));
+                Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+                object salida;
+                string error;
+                ex = Assert.Throws<COMException>(() => cuarto.EjecutarSQL(new object[] { "update" }, out salida, out error));
                 Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
             }
         }
