@@ -168,7 +168,7 @@ namespace Tests
             {
                 KNmRqcne cliente = propio.Conectado("luis");
                 // Mono's client can hang on a channel first used after its host has closed, so
-                // this one logs in before.
+                // these log in before.
                 KNmRqcne otro = propio.Conectado();
                 KNmRqcne tercero = propio.Conectado();
                 KNmRqcne cuarto = propio.Conectado();
