@@ -337,9 +337,9 @@ namespace KNmRqcneBD
                 g_data_in = p_data_in;
                 // A non-array input throws InvalidCastException. It is caught by the last handler
                 // and raised as a COMException.
-                var dataInt = (Object[])p_data_in;
+                var dataIn = (Object[])p_data_in;
                 Object[] dataOut;
-                int res = com.ProgramLogin(dataInt, out dataOut, out p_txtError);
+                int res = com.ProgramLogin(dataIn, out dataOut, out p_txtError);
                 p_data_out = dataOut;
                 return res;
             }
