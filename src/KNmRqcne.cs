@@ -440,7 +440,6 @@ namespace KNmRqcneBD
             try
             {
                 com.ActualizarSalidas(pStCodProg);
-                return;
             }
             catch (FaultException ex)
             {
@@ -468,7 +467,6 @@ namespace KNmRqcneBD
                 Object[] arrRetorno;
                 com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrRetorno);
                 pDataOUT = arrRetorno;
-                return;
             }
             catch (FaultException ex)
             {
@@ -495,8 +493,7 @@ namespace KNmRqcneBD
                 // The cast sits inside the try, so a non-array input comes back as a COMException
                 // that names InvalidCastException.
                 Object[] arrData = (Object[])pDataIN;
-                int ret = com.GenerarRMT(arrData);
-                return ret;
+                return com.GenerarRMT(arrData);
             }
             catch (FaultException ex)
             {
@@ -522,7 +519,6 @@ namespace KNmRqcneBD
             {
                 Object[] arrData = (Object[])pDataIN;
                 com.AsignaEmpresa(arrData);
-                return;
             }
             catch (FaultException ex)
             {
