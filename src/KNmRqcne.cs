@@ -129,7 +129,7 @@ namespace KNmRqcneBD
                 Params = "";
 
             Object[] p;
-            if (Params is Object[] && !(Params is DBNull))
+            if (Params is Object[])
             {
                 p = (Object[])Params;
             }
